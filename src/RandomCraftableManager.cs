@@ -56,12 +56,14 @@ namespace RandomRecipes
             var ingredient1s = new List<int>();
             var ingredient2s = new List<int>();
             var results = new List<int>();
+            Dictionary<RecipeType, List<PickupIndex>[]> tiersOfType = Enum.GetValues(typeof(RecipeType)).Cast<RecipeType>()
+                .ToDictionary(recipeType => recipeType, recipeType => GetTiers(recipeType, run));
 
             for (int i = 0; i < numRandomCraftables; i++)
             {
                 RecipeType? recipeType = RandomRecipeType();
                 if (recipeType == null) continue;
-                List<PickupIndex>[] tiers = GetTiers(recipeType.Value, run);
+                List<PickupIndex>[] tiers = tiersOfType[recipeType.Value];
                 if (tiers.Any(tier => tier.Count == 0)) continue;
 
                 recipeTypes.Add((int)recipeType.Value);
