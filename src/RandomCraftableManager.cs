@@ -56,8 +56,7 @@ namespace RandomRecipes
             var ingredient1s = new List<int>();
             var ingredient2s = new List<int>();
             var results = new List<int>();
-            Dictionary<RecipeType, List<PickupIndex>[]> tiersOfType = Enum.GetValues(typeof(RecipeType)).Cast<RecipeType>()
-                .ToDictionary(recipeType => recipeType, recipeType => GetTiers(recipeType, run));
+            Dictionary<RecipeType, List<PickupIndex>[]> tiersOfType = GetTiers(run);
 
             for (int i = 0; i < numRandomCraftables; i++)
             {
@@ -98,10 +97,11 @@ namespace RandomRecipes
         private static int RandomPickup(List<PickupIndex> tier) => tier[random.Next(tier.Count)].value;
 
         /// <summary>
-        /// The items that ingredient 1, ingredient 2 and the result are drawn from, in that order.
-        /// Lesser is white or green; scrap is whichever of the four scrap items the catalog holds.
+        /// For each type, the items that ingredient 1, ingredient 2 and the result are drawn from,
+        /// in that order. Lesser is white or green; scrap is whichever of the four scrap items the
+        /// catalog holds.
         /// </summary>
-        private static List<PickupIndex>[] GetTiers(RecipeType recipeType, Run run)
+        private static Dictionary<RecipeType, List<PickupIndex>[]> GetTiers(Run run)
         {
             List<PickupIndex> white = run.availableTier1DropList;
             List<PickupIndex> green = run.availableTier2DropList;
@@ -112,19 +112,19 @@ namespace RandomRecipes
             List<PickupIndex> scrap = new[] { "ItemIndex.ScrapWhite", "ItemIndex.ScrapGreen", "ItemIndex.ScrapRed", "ItemIndex.ScrapYellow" }
                 .Select(PickupCatalog.FindPickupIndex).Where(pickupIndex => pickupIndex.value >= 0).ToList();
 
-            switch (recipeType)
+            return new Dictionary<RecipeType, List<PickupIndex>[]>
             {
-                case RecipeType.WhitesToGreen: return new[] { white, white, green };
-                case RecipeType.GreensToRed: return new[] { green, green, red };
-                case RecipeType.GreensToYellow: return new[] { green, green, yellow };
-                case RecipeType.LessersToOrange: return new[] { lesser, lesser, orange };
-                case RecipeType.GreenAndWhiteToGreen: return new[] { green, white, green };
-                case RecipeType.GreensToGreen: return new[] { green, green, green };
-                case RecipeType.ScrapAndGreenTo2White: return new[] { scrap, green, white };
-                case RecipeType.ScrapAndRedTo4White: return new[] { scrap, red, white };
-                case RecipeType.OrangeAndLesserToRed: return new[] { orange, lesser, red };
-                default: return new[] { orange, lesser, yellow };
-            }
+                [RecipeType.WhitesToGreen] = new[] { white, white, green },
+                [RecipeType.GreensToRed] = new[] { green, green, red },
+                [RecipeType.GreensToYellow] = new[] { green, green, yellow },
+                [RecipeType.LessersToOrange] = new[] { lesser, lesser, orange },
+                [RecipeType.GreenAndWhiteToGreen] = new[] { green, white, green },
+                [RecipeType.GreensToGreen] = new[] { green, green, green },
+                [RecipeType.ScrapAndGreenTo2White] = new[] { scrap, green, white },
+                [RecipeType.ScrapAndRedTo4White] = new[] { scrap, red, white },
+                [RecipeType.OrangeAndLesserToRed] = new[] { orange, lesser, red },
+                [RecipeType.OrangeAndLesserToYellow] = new[] { orange, lesser, yellow }
+            };
         }
 
         /// <summary>
